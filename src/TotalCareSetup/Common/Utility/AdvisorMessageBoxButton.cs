@@ -1,0 +1,10 @@
+namespace TotalCareSetup.Common.Utility
+{
+    public enum AdvisorMessageBoxButton
+    {
+        OK,
+        OKCancel,
+        YesNo,
+        YesNoCancel
+    }
+}

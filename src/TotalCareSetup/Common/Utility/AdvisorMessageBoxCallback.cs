@@ -1,0 +1,5 @@
+namespace TotalCareSetup.Common.Utility
+{
+    public delegate void AdvisorMessageBoxCallback(AdvisorMessageBoxResult advisorMessageBoxResult);
+
+}

@@ -1,0 +1,10 @@
+namespace TotalCareSetup.Common.Utility
+{
+    public enum AdvisorMessageBoxImage
+    {
+        Alert,
+        Information,
+        None,
+        Warning
+    }
+}

@@ -1,0 +1,11 @@
+namespace TotalCareSetup.Common.Utility
+{
+    public enum AdvisorMessageBoxResult
+    {
+        Cancel,
+        No,
+        None,
+        OK,
+        Yes
+    }
+}

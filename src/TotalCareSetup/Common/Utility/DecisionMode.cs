@@ -1,0 +1,4 @@
+namespace TotalCareSetup.Common.Utility
+{
+    public enum DecisionMode { OnClose, OnExit }
+}

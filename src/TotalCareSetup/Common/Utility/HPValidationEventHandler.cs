@@ -1,0 +1,4 @@
+namespace TotalCareSetup.Common.Utility
+{
+    public delegate void HPValidationEventHandler(object sender, HPValidationResult result);
+}

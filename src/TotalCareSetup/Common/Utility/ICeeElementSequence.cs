@@ -1,0 +1,7 @@
+namespace TotalCareSetup.Common.Utility
+{
+    public interface ICeeElementSequence
+    {
+        int getValue();
+    }
+}

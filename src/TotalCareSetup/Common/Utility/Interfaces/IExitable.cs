@@ -1,0 +1,7 @@
+namespace TotalCareSetup.Common.Utility.Interfaces
+{
+    public interface IExitable
+    {
+        void OnExit();
+    }
+}

@@ -1,0 +1,10 @@
+namespace TotalCareSetup.Common.Utility
+{
+    public enum ThreeWayDecision
+    {
+        Yes,
+        Later,
+        No,
+        None
+    }
+}
