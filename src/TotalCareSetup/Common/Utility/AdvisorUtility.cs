@@ -7,7 +7,6 @@ using System;
 using Microsoft.Win32;
 using System.IO;
 using NUnit.Framework;
-using NUnit.Framework.SyntaxHelpers;
 
 namespace TotalCareSetup.Common.Utility
 {

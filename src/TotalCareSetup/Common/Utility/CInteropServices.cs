@@ -3,6 +3,7 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
+using IXVEVO.Framework.Interop;
 
 #endregion
 

@@ -8,14 +8,9 @@ using System.Windows.Controls;
 using Drawing = System.Drawing;
 using System.Windows.Controls.Primitives;
 using System.Security.Policy;
-using IXVEVO.Utility;
 
 namespace TotalCareSetup.Common.Utility
 {
-    public enum AdvisorMessageBoxImage { None, Information, Warning, Error };
-    public enum AdvisorMessageBoxResult { None, OK, Yes, No, Cancel }
-    public enum AdvisorMessageBoxButton { OK, OKCancel, YesNo, YesNoCancel }
-    public delegate void AdvisorMessageBoxCallback(AdvisorMessageBoxResult result);
 
     /// <summary>
     /// Interaction logic for MessageBoxPanel.xaml

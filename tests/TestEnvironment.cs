@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace TotalCareSetup.Common.Utility.Tests
+{
+    /// <summary>
+    /// The library keeps process-wide state (Utils, CommonLog, CeementManager), so every test
+    /// runs in this one collection, after the fixture has pointed the environment variables the
+    /// code expands at a fresh folder.
+    /// </summary>
+    [CollectionDefinition("Library")]
+    public class LibraryCollection : ICollectionFixture<TestEnvironment>
+    {
+    }
+
+    public class TestEnvironment
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "tcs-tests-" + Guid.NewGuid().ToString("N"));
+
+        public TestEnvironment()
+        {
+            foreach (string name in new[] { "USERPROFILE", "programfiles", "ProgramFiles", "ProgramData", "Temp", "temp", "APPDATA" })
+            {
+                string dir = Path.Combine(Root, name);
+                Directory.CreateDirectory(dir);
+                Environment.SetEnvironmentVariable(name, dir);
+            }
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Root, "eventlog"));
+        }
+
+        /// <summary>
+        /// Reads a file another writer may still hold open.
+        /// </summary>
+        public static string ReadShared(string path)
+        {
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+            using (StreamReader reader = new StreamReader(fs))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+    }
+}
