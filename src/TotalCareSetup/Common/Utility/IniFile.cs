@@ -29,7 +29,7 @@ namespace TotalCareSetup.Common.Utility
 
         [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
         static extern bool WritePrivateProfileSection( string lpAppName, 
-                                                       string lpString, 
+                                                       byte[] lpString, 
                                                        string lpFileName);
 
         [DllImport("kernel32", CharSet = CharSet.Ansi, SetLastError = true)]
@@ -119,7 +119,8 @@ namespace TotalCareSetup.Common.Utility
         public bool WritePrivateProfileSection(string sectionName, string[] entries)
         {
             string finalString = string.Join("\0", entries) + "\0";
-            return WritePrivateProfileSection(sectionName, finalString, this.path);
+            // Passed as bytes with the closing double NUL: a marshalled string ends at its first NUL under Mono.
+            return WritePrivateProfileSection(sectionName, Encoding.Default.GetBytes(finalString + "\0"), this.path);
         }
     }
 }
