@@ -7,13 +7,20 @@ namespace TotalCareSetup.Common.Utility.Tests
     [Collection("Library")]
     public class CommonLogTests
     {
-        [Fact]
-        public void RecordReachesTheTraceFileAndTheEventLog()
+        private static void WriteRecords()
         {
             string message = "record " + Guid.NewGuid();
             CommonLog.AddLogRecord(message);
             CommonLog.AddLogRecord(new InvalidOperationException("failed on purpose"));
             CommonLog.Flush();
+            TestEnvironment.SetResult(message);
+        }
+
+        [Fact]
+        public void RecordReachesTheTraceFileAndTheEventLog()
+        {
+            // A new process state opens the trace file afresh, as the program's start does.
+            string message = (string)TestEnvironment.InNewProcessState(WriteRecords);
 
             string traceFile = Path.Combine(Environment.GetEnvironmentVariable("USERPROFILE"), "AppData", "Roaming", "mellador", "TotalCareSetup", "TotalCareSetup.log");
             string trace = TestEnvironment.ReadShared(traceFile);

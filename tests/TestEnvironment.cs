@@ -30,6 +30,30 @@ namespace TotalCareSetup.Common.Utility.Tests
         }
 
         /// <summary>
+        /// Runs a static method in a new application domain, where the library's static state
+        /// starts afresh as in a new process; returns what the method stored under "result" with
+        /// AppDomain.CurrentDomain.SetData.
+        /// </summary>
+        public static object InNewProcessState(CrossAppDomainDelegate method)
+        {
+            AppDomain domain = AppDomain.CreateDomain("caller", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(method);
+                return domain.GetData("result");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        public static void SetResult(object value)
+        {
+            AppDomain.CurrentDomain.SetData("result", value);
+        }
+
+        /// <summary>
         /// Reads a file another writer may still hold open.
         /// </summary>
         public static string ReadShared(string path)
