@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using Xunit;
 
@@ -16,13 +17,19 @@ namespace TotalCareSetup.Common.Utility.Tests
 
     public class TestEnvironment
     {
-        public static readonly string Root = Path.Combine(Path.GetTempPath(), "tcs-tests-" + Guid.NewGuid().ToString("N"));
+        /// <summary>
+        /// The same folder in every application domain of the run.
+        /// </summary>
+        public static readonly string Root = Environment.GetEnvironmentVariable("TCS_TESTS_ROOT")
+            ?? Path.Combine(Path.GetTempPath(), "tcs-tests-" + Guid.NewGuid().ToString("N"));
 
         public TestEnvironment()
         {
+            Environment.SetEnvironmentVariable("TCS_TESTS_ROOT", Root);
+            // Windows' variable names ignore case, so the spellings the code uses share one folder.
             foreach (string name in new[] { "USERPROFILE", "programfiles", "ProgramFiles", "ProgramData", "Temp", "temp", "APPDATA" })
             {
-                string dir = Path.Combine(Root, name);
+                string dir = Path.Combine(Root, name.ToLowerInvariant());
                 Directory.CreateDirectory(dir);
                 Environment.SetEnvironmentVariable(name, dir);
             }
@@ -51,6 +58,15 @@ namespace TotalCareSetup.Common.Utility.Tests
         public static void SetResult(object value)
         {
             AppDomain.CurrentDomain.SetData("result", value);
+        }
+
+        /// <summary>
+        /// Sets a value of the library's internal Properties.Settings by name, in this domain.
+        /// </summary>
+        public static void SetSetting(string name, object value)
+        {
+            Type settings = typeof(Utils).Assembly.GetType("TotalCareSetup.Common.Utility.Properties.Settings");
+            ((SettingsBase)settings.GetProperty("Default").GetValue(null, null))[name] = value;
         }
 
         /// <summary>
