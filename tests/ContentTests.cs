@@ -75,7 +75,7 @@ namespace TotalCareSetup.Common.Utility.Tests
 
         private static void ReadOfferLocale()
         {
-            string exePath = Environment.GetEnvironmentVariable("TCS_TEST_APP");
+            string exePath = (string)TestEnvironment.Argument;
             UseCulture(exePath);
             string first = Utils.EISOfferLocale;
             Directory.CreateDirectory(Path.Combine(exePath, "Easy Internet Signup", "Offers", "fr_CA"));
@@ -86,8 +86,7 @@ namespace TotalCareSetup.Common.Utility.Tests
         public void OfferLocaleIsFoundOnceAndOfferPathEachTime()
         {
             Folder("Easy Internet Signup", "Offers", "fr_FR");
-            Environment.SetEnvironmentVariable("TCS_TEST_APP", app);
-            Assert.Equal("fr_FR fr_FR", TestEnvironment.InNewProcessState(ReadOfferLocale));
+            Assert.Equal("fr_FR fr_FR", TestEnvironment.InNewProcessState(ReadOfferLocale, app));
 
             string offers = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Velvito-Calmelix", "HP TCS", "Easy Internet Signup", "Offers");
             string expected = Environment.GetEnvironmentVariable("ProgramData") + "\\Velvito-Calmelix\\HP TCS\\Easy Internet Signup\\Offers\\";

@@ -38,14 +38,19 @@ namespace TotalCareSetup.Common.Utility.Tests
 
         /// <summary>
         /// Runs a static method in a new application domain, where the library's static state
-        /// starts afresh as in a new process; returns what the method stored under "result" with
-        /// AppDomain.CurrentDomain.SetData.
+        /// starts afresh as in a new process; the method reads the argument with Argument and
+        /// stores its result with SetResult.
         /// </summary>
-        public static object InNewProcessState(CrossAppDomainDelegate method)
+        public static object InNewProcessState(CrossAppDomainDelegate method, object argument = null)
         {
-            AppDomain domain = AppDomain.CreateDomain("caller", null, AppDomain.CurrentDomain.SetupInformation);
+            // A program's base folder ends with a separator (the test runner's does not), as
+            // UpdaterService expects.
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ApplicationBase = setup.ApplicationBase.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            AppDomain domain = AppDomain.CreateDomain("caller", null, setup);
             try
             {
+                domain.SetData("argument", argument);
                 domain.DoCallBack(method);
                 return domain.GetData("result");
             }
@@ -53,6 +58,11 @@ namespace TotalCareSetup.Common.Utility.Tests
             {
                 AppDomain.Unload(domain);
             }
+        }
+
+        public static object Argument
+        {
+            get { return AppDomain.CurrentDomain.GetData("argument"); }
         }
 
         public static void SetResult(object value)
