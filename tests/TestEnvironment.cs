@@ -15,7 +15,7 @@ namespace TotalCareSetup.Common.Utility.Tests
     {
     }
 
-    public class TestEnvironment
+    public class TestEnvironment : IDisposable
     {
         /// <summary>
         /// The same folder in every application domain of the run.
@@ -34,6 +34,18 @@ namespace TotalCareSetup.Common.Utility.Tests
                 Environment.SetEnvironmentVariable(name, dir);
             }
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Root, "eventlog"));
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                Directory.Delete(Root, true);
+            }
+            catch (IOException)
+            {
+                // A dispatcher or updater stand-in may still be writing there.
+            }
         }
 
         /// <summary>
