@@ -11,7 +11,6 @@ using System.Security.Policy;
 
 namespace TotalCareSetup.Common.Utility
 {
-
     /// <summary>
     /// Interaction logic for MessageBoxPanel.xaml
     /// </summary>
