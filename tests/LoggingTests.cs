@@ -82,7 +82,7 @@ namespace TotalCareSetup.Common.Utility.Tests
             }
             string text = File.ReadAllText(LogPath(name));
             Assert.True(text.Length < 300, text);
-            Assert.StartsWith("---", text);
+            Assert.Matches("^---[^\r\n]+---" + Environment.NewLine + "message number", text);
             Assert.Contains("message number 19", text);
             Assert.DoesNotContain("message number 0" + Environment.NewLine, text);
         }

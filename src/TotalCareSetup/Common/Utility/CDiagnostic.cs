@@ -112,7 +112,7 @@ namespace TotalCareSetup.Common.Utility
                     System.IO.File.Delete(pathLogFile);
                     InitLogFile();
 
-                    this.objSWriter.Write("---" + DateTime.Now + "---");
+                    this.objSWriter.WriteLine("---" + DateTime.Now + "---");
                     this.objSWriter.Flush();
                 }
                 catch
