@@ -120,7 +120,7 @@ namespace TotalCareSetup.Common.Utility.Tests
         [Fact]
         public void VersionIsSetOnceAndExitSettingsAreKept()
         {
-            Assert.Equal("1.0.0.0 3.1 True False 1", TestEnvironment.InNewProcessState(ReadGlobals));
+            Assert.Equal(typeof(Utils).Assembly.GetName().Version + " 3.1 True False 1", TestEnvironment.InNewProcessState(ReadGlobals));
         }
 
         private static void ReadAdvisor()

@@ -273,7 +273,7 @@ namespace TotalCareSetup.Common.Utility
             get
             {
                 System.Version ver= System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-                return string.Format("{0}.{1}.{2}.{3}",ver.Major,ver.Minor,ver.Revision,ver.Build);
+                return string.Format("{0}.{1}.{2}.{3}",ver.Major,ver.Minor,ver.Build,ver.Revision);
             }
         }
         /// <summary>
