@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Threading;
@@ -9,34 +10,43 @@ namespace TotalCareSetup.Common.Utility.Tests
     /// <summary>
     /// The calling program's content, under its folder (Utils.ExePath), for the French UI
     /// culture on a Canadian machine: the fallbacks then run over fr_FR_CA, fr_CA, fr_FR and fr.
+    /// The folders are made where an installer puts them, beside the library, and removed again.
     /// </summary>
     [Collection("Library")]
     public class ContentTests : IDisposable
     {
         private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
         private readonly CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
-        private readonly string app = Path.Combine(TestEnvironment.Root, "app-" + Guid.NewGuid().ToString("N"));
+        private static readonly string app = Path.GetDirectoryName(typeof(Utils).Assembly.Location);
+        private readonly List<string> made = new List<string>();
 
         public ContentTests()
         {
-            UseCulture(app);
+            UseCulture();
         }
 
-        private static void UseCulture(string exePath)
+        private static void UseCulture()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-CA");
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
-            Utils.m_GlobalSettings[Utils.eGlobalVariables.EXEPATH] = exePath;
         }
 
         public void Dispose()
         {
             Thread.CurrentThread.CurrentCulture = culture;
             Thread.CurrentThread.CurrentUICulture = uiCulture;
+            foreach (string dir in made)
+            {
+                if (Directory.Exists(dir))
+                {
+                    Directory.Delete(dir, true);
+                }
+            }
         }
 
         private string Folder(params string[] parts)
         {
+            made.Add(Path.Combine(app, parts[0]));
             string path = Path.Combine(app, Path.Combine(parts));
             Directory.CreateDirectory(path);
             return path;
@@ -45,6 +55,7 @@ namespace TotalCareSetup.Common.Utility.Tests
         [Fact]
         public void LocalizedContentFallsBackFromCultureAndCountryToLanguage()
         {
+            Assert.Equal(app, Utils.ExePath);
             string pillar = app + "\\Pillar\\";
             Assert.Equal("", Utils.LocalizedContentPath("Pillar"));
             Folder("Pillar", "fr");
@@ -75,10 +86,9 @@ namespace TotalCareSetup.Common.Utility.Tests
 
         private static void ReadOfferLocale()
         {
-            string exePath = (string)TestEnvironment.Argument;
-            UseCulture(exePath);
+            UseCulture();
             string first = Utils.EISOfferLocale;
-            Directory.CreateDirectory(Path.Combine(exePath, "Easy Internet Signup", "Offers", "fr_CA"));
+            Directory.CreateDirectory(Path.Combine(app, "Easy Internet Signup", "Offers", "fr_CA"));
             TestEnvironment.SetResult(first + " " + Utils.EISOfferLocale);
         }
 
@@ -86,7 +96,7 @@ namespace TotalCareSetup.Common.Utility.Tests
         public void OfferLocaleIsFoundOnceAndOfferPathEachTime()
         {
             Folder("Easy Internet Signup", "Offers", "fr_FR");
-            Assert.Equal("fr_FR fr_FR", TestEnvironment.InNewProcessState(ReadOfferLocale, app));
+            Assert.Equal("fr_FR fr_FR", TestEnvironment.InNewProcessState(ReadOfferLocale));
 
             string offers = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Velvito-Calmelix", "HP TCS", "Easy Internet Signup", "Offers");
             string expected = Environment.GetEnvironmentVariable("ProgramData") + "\\Velvito-Calmelix\\HP TCS\\Easy Internet Signup\\Offers\\";
@@ -152,6 +162,7 @@ namespace TotalCareSetup.Common.Utility.Tests
             WriteContent();
             PillarContent content = new PillarContent(typeof(ContentTests));
             Assert.Equal(app + "\\TotalCareSetup.Common.Utility.Tests\\fr\\TotalCareSetup.TotalCareSetup.Common.Utility.Tests.Content.xml", content.PillarContentXmlPath);
+            Assert.Equal(app + Path.DirectorySeparatorChar, content.PillarRoot);
             Assert.Equal("Bienvenue", content.GetNodeValue("Title"));
             Assert.Equal("Presario FR", content.EnumFormatter("eBrand", Utils.eBrand.Presario));
             Assert.Equal("Bonjour Jane", content.StringFormatter("Greeting", "Jane"));

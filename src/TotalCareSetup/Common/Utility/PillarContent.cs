@@ -68,7 +68,7 @@ namespace TotalCareSetup.Common.Utility
             string assselfloc = asm.Location;
          
             string pillarRoot = assselfloc.Substring(
-                0, assselfloc.LastIndexOf(@"\") + 1);
+                0, assselfloc.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
             string strTest = asm.ManifestModule.ScopeName.Replace(".dll", "").Replace(".exe", "");
 

@@ -739,8 +739,7 @@ namespace TotalCareSetup.Common.Utility
             m_GlobalSettings[eGlobalVariables.NOINSTALL] = (bool)false;
 
             AllowAppExit = true;
-            string folderPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-            folderPath = folderPath.Substring(6);
+            string folderPath = Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             m_GlobalSettings[eGlobalVariables.EXEPATH] = folderPath;
 
             ProcessCommandLine();
