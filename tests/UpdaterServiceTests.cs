@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Xunit;
 
@@ -47,8 +48,9 @@ namespace TotalCareSetup.Common.Utility.Tests
         }
 
         /// <summary>
-        /// Checks now with the frequency and NotifyUser given as "WEEKLY True", and gives the
-        /// status with the properties that announced a change.
+        /// Checks now with the frequency and NotifyUser given as "WEEKLY True" or, given "WEEKLY
+        /// True Timer", lets the hourly timer fire instead, and gives the status with the
+        /// properties that announced a change.
         /// </summary>
         private static void CheckNow()
         {
@@ -59,7 +61,16 @@ namespace TotalCareSetup.Common.Utility.Tests
             service.UpdateFrequency = (UpdaterService.UpdaterServiceFrequencyEnum)Enum.Parse(typeof(UpdaterService.UpdaterServiceFrequencyEnum), settings[0]);
             service.NotifyUser = bool.Parse(settings[1]);
             changed.Clear();
-            service.CheckNow();
+            if (settings.Length > 2)
+            {
+                // The hour cut short, so the timer fires as it does on the hour.
+                ((System.Timers.Timer)typeof(UpdaterService).GetField("updaterTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service)).Interval = 50;
+                Thread.Sleep(500);
+            }
+            else
+            {
+                service.CheckNow();
+            }
             if (!service.NotifyUser)
             {
                 WaitForStatus(service, UpdaterService.UpdaterServiceStatusEnum.OK);
@@ -85,10 +96,13 @@ namespace TotalCareSetup.Common.Utility.Tests
         }
 
         [Fact]
-        public void NeverAndNoConnectivityChangeNothing()
+        public void NeverChecksOnlyWhenAskedAndNoConnectivityChangesNothing()
         {
-            Assert.Equal("OK ", TestEnvironment.InNewProcessState(CheckNow, "NEVER True"));
+            Assert.Equal("OK ", TestEnvironment.InNewProcessState(CheckNow, "NEVER True Timer"));
             Assert.Empty(server.Requests);
+            Assert.Equal("CHECKDUE Status", TestEnvironment.InNewProcessState(CheckNow, "NEVER True"));
+            Assert.Single(server.Requests);
+            File.Delete(Path.Combine(folder, "Version.ini"));
 
             server.Dispose();
             Assert.Equal("OK ", TestEnvironment.InNewProcessState(CheckNow, "MONTHLY True"));
@@ -101,9 +115,11 @@ namespace TotalCareSetup.Common.Utility.Tests
             Directory.CreateDirectory(folder);
             string lastCheck = DateTime.Now.AddDays(-6).Ticks.ToString();
             new IniFile(Path.Combine(folder, "Version.ini")).WriteStringValue("Properties", "LastCheck", lastCheck);
-            Assert.Equal("OK ", TestEnvironment.InNewProcessState(CheckNow, "WEEKLY True"));
+            Assert.Equal("OK ", TestEnvironment.InNewProcessState(CheckNow, "WEEKLY True Timer"));
             Assert.Empty(server.Requests);
             Assert.Equal(lastCheck, Read("Version.ini", "LastCheck"));
+            Assert.Equal("CHECKDUE Status", TestEnvironment.InNewProcessState(CheckNow, "WEEKLY True"));
+            Assert.NotEqual(lastCheck, Read("Version.ini", "LastCheck"));
 
             string programData = Environment.GetEnvironmentVariable("ProgramData");
             try
@@ -132,6 +148,16 @@ namespace TotalCareSetup.Common.Utility.Tests
         {
             Assert.Equal("DONE", TestEnvironment.InNewProcessState(StartUpdating));
             Assert.Equal("InstallUpdates", Read("AdvisorVersionStatus.txt", "Type"));
+        }
+
+        [Fact]
+        public void AStatusHalfWrittenOrUnknownIsSkipped()
+        {
+            UpdaterService service = new UpdaterService();
+            new IniFile(Path.Combine(folder, "AdvisorVersionStatus.txt")).WriteStringValue("Properties", "Status", "DOWNLOA");
+            // Called as the watcher calls it: Mono's watcher would swallow what the handler throws.
+            typeof(UpdaterService).GetMethod("OnStatusFileChanged", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { null, null });
+            Assert.Equal(UpdaterService.UpdaterServiceStatusEnum.OK, service.Status);
         }
 
         [Fact]

@@ -185,7 +185,8 @@ namespace TotalCareSetup.Common.Utility
             }
 
             // Check frequency before checking connectivity. (WEEKLY/MONTHLY)
-            if (referenceDate >= now)
+            // CheckNow passes no timer event: the user asked, so it checks whatever the frequency.
+            if (e != null && referenceDate >= now)
             {
                 return;
             }
@@ -195,8 +196,10 @@ namespace TotalCareSetup.Common.Utility
 
             try
             {
-            WebClient ss = new WebClient();
-            ss.DownloadFile("http://connectivity.example/atishoukati.txt", outString);                
+                using (WebClient ss = new WebClient())
+                {
+                    ss.DownloadFile("http://connectivity.example/atishoukati.txt", outString);
+                }
             }
             catch
             {
@@ -252,8 +255,12 @@ namespace TotalCareSetup.Common.Utility
             if (result != 0)
             {
                 string resultString = statusStringBuilder.ToString();
-                UpdaterServiceStatusEnum resultStatus = (UpdaterServiceStatusEnum)Enum.Parse(typeof(UpdaterServiceStatusEnum), resultString);
-                Status = resultStatus;
+                // A status half-written or unknown is skipped; the next change of the file brings it
+                UpdaterServiceStatusEnum resultStatus;
+                if (Enum.TryParse(resultString, out resultStatus))
+                {
+                    Status = resultStatus;
+                }
             }
         }
 
