@@ -33,7 +33,7 @@ namespace TotalCareSetup.Common.Utility.Tests
         {
             Assert.Equal("Mode: REMINDER|StandAlone: True|Platform: MCD|IsNotebook: True|Brand: Presario, Solvorix|"
                 + "Reminder: ServicePlan|Memory: 4096|HideOffers: False|Offer: X12|SyncStage: True, NoInstall: True|Email: NoErrors|",
-                RunExample("MODE=reminder REMINDER=servicePlan RAM=4096 OFFERID=X12 PLATFORM=mcd OFFERS=false EMAIL=jane@example.com SYNCSTAGE noinstall", "PCBRAND", "presario"));
+                RunExample("MODE=reminder REMINDER=servicePlan RAM=4096 OFFERID=X12 PLATFORM=mcd OFFERS=true EMAIL=jane@example.com SYNCSTAGE noinstall", "PCBRAND", "presario"));
             Assert.Equal("Mode: TOTALCARESETUP|StandAlone: False|Platform: BWS|IsNotebook: False|Brand: Pavilion, Solvorix|"
                 + "Reminder: None|Memory: 0|HideOffers: True|Offer: |SyncStage: False, NoInstall: False|Email: InvalidFormat|",
                 RunExample("MODE=sideways BRAND=Solvorix REMINDER=never RAM=lots EMAIL=jane@example", "Platform", "bws"));
@@ -53,6 +53,8 @@ namespace TotalCareSetup.Common.Utility.Tests
             {
                 tcs.SetValue("TCS_PILOT", "%programfiles%\\Pilot", RegistryValueKind.ExpandString);
                 tcs.SetValue("TCS_PLAIN", "plain", RegistryValueKind.String);
+                // Mono's registry expands an unset variable to nothing: the value reads as empty.
+                tcs.SetValue("TCS_EMPTY", "%TCS_UNSET%", RegistryValueKind.ExpandString);
             }
             Registry.LocalMachine.CreateSubKey("SOFTWARE\\Velvito-Calmelix\\System Properties").Close();
             try

@@ -486,7 +486,7 @@ namespace TotalCareSetup.Common.Utility
                 bool val = true;
                 if (m_GlobalSettings.ContainsKey(eGlobalVariables.SHOWOFFERS))
                 {
-                    val = (bool)m_GlobalSettings[eGlobalVariables.SHOWOFFERS];
+                    val = !(bool)m_GlobalSettings[eGlobalVariables.SHOWOFFERS];
                 }
                 else if (SkuType.Virtus == Utils.Sku)
                 {
@@ -691,7 +691,7 @@ namespace TotalCareSetup.Common.Utility
                             Environment.SetEnvironmentVariable(str, Environment.ExpandEnvironmentVariables((string)regKey.GetValue(str)));
                             CommonLog.AddLogRecord(string.Format("Expanded Env:{0}", str));
                             CommonLog.AddLogRecord(string.Format("     Requires:{0}", Environment.ExpandEnvironmentVariables((string)regKey.GetValue(str))));
-                            CommonLog.AddLogRecord(string.Format("     Current:{0}", Environment.GetEnvironmentVariable(str).ToString()));
+                            CommonLog.AddLogRecord(string.Format("     Current:{0}", Environment.GetEnvironmentVariable(str)));
                             break;
                     }
                     
@@ -1016,21 +1016,23 @@ namespace TotalCareSetup.Common.Utility
             string reMappedValue = string.Empty;
             if (System.IO.File.Exists(fileName))
             {
-                XmlTextReader reader = new XmlTextReader(fileName);
-                reader.XmlResolver = null;
-
-                while (reader.Read())
+                using (XmlTextReader reader = new XmlTextReader(fileName))
                 {
-                    XmlNodeType nType = reader.NodeType;
-                    if (nType == XmlNodeType.Element)
+                    reader.XmlResolver = null;
+
+                    while (reader.Read())
                     {
-                        if (reader.Name.Equals("Property") && reader.GetAttribute("name").Equals(key) && reader.GetAttribute("OriginalValue").ToLower().Equals(currentValue.ToLower()))
+                        XmlNodeType nType = reader.NodeType;
+                        if (nType == XmlNodeType.Element)
                         {
-                            reMappedValue = reader.GetAttribute("NewValue");
+                            if (reader.Name.Equals("Property") && reader.GetAttribute("name").Equals(key) && reader.GetAttribute("OriginalValue").ToLower().Equals(currentValue.ToLower()))
+                            {
+                                reMappedValue = reader.GetAttribute("NewValue");
+                            }
                         }
                     }
+                    reader.Close();
                 }
-                reader.Close();
             }
             return reMappedValue;
         }
@@ -1048,7 +1050,9 @@ namespace TotalCareSetup.Common.Utility
                     foreach (var item in mo.Get())
                     {
                         mem += (ulong)item["Capacity"];
+                        item.Dispose();
                     }
+                    mo.Dispose();
                 }
             }
             catch (Exception ex)
