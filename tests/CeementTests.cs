@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using TotalCareSetup.Common.Utility.Interfaces;
 using Xunit;
@@ -38,6 +40,8 @@ namespace TotalCareSetup.Common.Utility.Tests
 
         private static void Send()
         {
+            // A caller whose culture writes dates with dots.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             Utils.AppVersion = new Version(2, 1, 0, 7);
             Hashtable attributes = new Hashtable();
             attributes["offer"] = "42";
@@ -80,6 +84,9 @@ namespace TotalCareSetup.Common.Utility.Tests
                 Assert.Contains("<attribute name=\"" + name + "\" value=\"", content);
             }
             Assert.Contains("<attribute name=\"version\" value=\"2.1.0.7\" />", content);
+            string stime = Regex.Match(content, "name=\"stime\" value=\"([^\"]*)\"").Groups[1].Value;
+            DateTime start = DateTime.ParseExact(stime, "MM/dd/yyyy HH:mm:ss UTC", CultureInfo.InvariantCulture);
+            Assert.InRange((DateTime.UtcNow - start).TotalMinutes, 0, 1);
             Assert.Contains("<element name=\"OfferShown\" type=\"view\" sequence-id=\"1\">", content);
             Assert.Contains("<attribute name=\"offer\" value=\"42\" />", content);
             Assert.Equal("TCS\n", WaitForCalls());
@@ -118,7 +125,9 @@ namespace TotalCareSetup.Common.Utility.Tests
         private static void OptOut()
         {
             Utils.AppVersion = new Version(1, 0);
+            bool before = CeementManager.UserOptIn;
             CeementManager.UserOptIn = false;
+            TestEnvironment.SetResult(before + " " + CeementManager.UserOptIn);
         }
 
         private static void ReadOptIn()
@@ -132,7 +141,7 @@ namespace TotalCareSetup.Common.Utility.Tests
         {
             File.WriteAllText(optInFile, "[Ceement]\r\nTrack=1\r\nServer=local\r\n");
             Assert.Equal(true, TestEnvironment.InNewProcessState(ReadOptIn));
-            TestEnvironment.InNewProcessState(OptOut);
+            Assert.Equal("True False", TestEnvironment.InNewProcessState(OptOut));
             Assert.Equal(new[] { "[Ceement]", "Track=0", "Server=local" }, File.ReadAllLines(optInFile));
             Assert.Equal(false, TestEnvironment.InNewProcessState(ReadOptIn));
         }

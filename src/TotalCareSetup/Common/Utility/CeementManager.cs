@@ -12,6 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
+using System.Globalization;
 using System.Security.Principal;
 using System.Xml.Serialization;
 using System.Threading;
@@ -47,8 +48,8 @@ namespace TotalCareSetup.Common.Utility
         private static Hashtable m_sessionAtts = null;
         private static bool m_cachedOptedIn = false;
         /// <summary>
-        /// Only the getter clears this and nothing here sets it back, so the flag read first is
-        /// returned for the rest of the process, even after the setter rewrites the file.
+        /// The getter clears this and the setter sets it back once it has rewritten the file, so
+        /// the next get reads the new flag.
         /// </summary>
         private static bool m_refreshOptIn = true;
         private static CeementManager m_CeementLogger = new CeementManager();
@@ -67,9 +68,11 @@ namespace TotalCareSetup.Common.Utility
                 int waitExitTime = 2 * 1000;//time in msecs
                 try
                 {
-                    Process HPCee = Process.Start(Environment.ExpandEnvironmentVariables(m_cfg.CeeAppPath), m_cfg.CeeAppID + " isenabled");
-                    HPCee.WaitForExit(waitExitTime);
-                    cee_status = (HPCee.ExitCode > 0);
+                    using (Process HPCee = Process.Start(Environment.ExpandEnvironmentVariables(m_cfg.CeeAppPath), m_cfg.CeeAppID + " isenabled"))
+                    {
+                        HPCee.WaitForExit(waitExitTime);
+                        cee_status = (HPCee.ExitCode > 0);
+                    }
                 }
                 catch
                 {
@@ -94,8 +97,8 @@ namespace TotalCareSetup.Common.Utility
         {
             get
             {
-                // The file is read only on the first get; later gets return the cached flag
-                // without touching the disk.
+                // The file is read on the first get and after a set; other gets return the cached
+                // flag without touching the disk.
                 if (m_refreshOptIn)
                 {
                     // cache it
@@ -173,6 +176,7 @@ namespace TotalCareSetup.Common.Utility
                         {
                             CommonLog.AddLogRecord(e, "Problem moving file.");
                         }
+                        m_refreshOptIn = true;
                     }
                    
                 }
@@ -268,10 +272,9 @@ namespace TotalCareSetup.Common.Utility
             m_sessionAtts = new Hashtable();
             m_ceeElementBuffer = new CeeElementBuffer();
             m_ceeElementBuffer.Seq = 1;
-            // The hh specifier is a 12-hour clock with no AM/PM marker, so 14:05:09 and 02:05:09
-            // UTC both print as 02:05:09; slashes and colons follow the current culture's
-            // separators and UTC is copied literally.
-            string stime = string.Format("{0:MM/dd/yyyy hh:mm:ss UTC}", DateTime.Now.ToUniversalTime());
+            // A 24-hour clock, with slashes and colons whatever the current culture's separators;
+            // UTC is copied literally.
+            string stime = string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss UTC}", DateTime.Now.ToUniversalTime());
             m_sessionAtts["stime"] = stime.ToString();
             Utils.ePlatform platform = (Utils.ePlatform)Utils.m_GlobalSettings[Utils.eGlobalVariables.PLATFORM];
             m_sessionAtts["platform"] = platform.ToString();
@@ -300,7 +303,7 @@ namespace TotalCareSetup.Common.Utility
         // Writes the CEEMENT Information to the corresponding CEE file
         private static void SaveToCeeFile()
         {
-            string etime = string.Format("{0:MM/dd/yyyy hh:mm:ss UTC}", DateTime.Now.ToUniversalTime());
+            string etime = string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss UTC}", DateTime.Now.ToUniversalTime());
             // etime is replaced on each save, so the file carries the time of the latest save.
             m_sessionAtts["etime"] = etime.ToString();
             createNewCeeLog();
