@@ -10,6 +10,7 @@ namespace TotalCareSetup.Common.Utility.Tests
         public void EmailRules()
         {
             Assert.Equal(HPValidationErrorCode.NoErrors, DataValidation.ValidateEmail("jane.doe@mail.example.com", "you@example.com", 50));
+            Assert.Equal(HPValidationErrorCode.NoErrors, DataValidation.ValidateEmail("jane@example.museum", "", 50));
             Assert.Equal(HPValidationErrorCode.Empty, DataValidation.ValidateEmail("", "you@example.com", 50));
             Assert.Equal(HPValidationErrorCode.MatchDefault, DataValidation.ValidateEmail("you@example.com", "you@example.com", 50));
             Assert.Equal(HPValidationErrorCode.ContainsSpace, DataValidation.ValidateEmail("jane doe@example.com", "", 50));

@@ -38,7 +38,7 @@ namespace TotalCareSetup.Common.Utility
         {
             string strRegex = @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}" +
                                     @"\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\" +
-                                    @".)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$";
+                                    @".)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$";
 
             Regex re = new Regex(strRegex);
             if (re.IsMatch(EmailString))
