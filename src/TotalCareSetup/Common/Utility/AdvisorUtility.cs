@@ -49,15 +49,15 @@ namespace TotalCareSetup.Common.Utility
     [TestFixture]
     public class TestAdvisorUtil
     {
-        [Test]
+        [Test, Explicit("Run on a machine with the advisor installed")]
         public void AdvisorInstalled()
         {
             // The two tests assert opposite outcomes, so on any one machine exactly one of them
-            // passes.
+            // passes: each runs only when asked for, on the machine it is meant for.
             Assert.That(AdvisorUtil.IsInstalled, Is.True, "Advisor was not detected when it should have: " + AdvisorUtil.IsInstalled);
         }
 
-        [Test]
+        [Test, Explicit("Run on a machine without the advisor")]
         public void AdvisorNotInstalled()
         {
             Assert.That(AdvisorUtil.IsInstalled, Is.False, "Advisor was detected but shouldn't have been: " + AdvisorUtil.IsInstalled);
