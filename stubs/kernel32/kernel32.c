@@ -261,7 +261,7 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
     return copied;
 }
 
-long WritePrivateProfileString(const char *section, const char *key, const char *value,
+int WritePrivateProfileString(const char *section, const char *key, const char *value,
                                const char *file)
 {
     lines_t lines;

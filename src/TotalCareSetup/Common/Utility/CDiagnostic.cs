@@ -45,7 +45,7 @@ namespace TotalCareSetup.Common.Utility
         {
             if (!bDisposed) // not disposed yet
             {
-                if (disposing)
+                if (disposing && this.objSWriter != null)
                 {
                     this.objSWriter.Close();
                     this.objFStream.Close();
@@ -116,7 +116,13 @@ namespace TotalCareSetup.Common.Utility
                     this.objSWriter.Flush();
                 }
                 catch
-                {}
+                {
+                    // Re-open what a failed roll-over left closed, or stop writing to it
+                    if (this.objSWriter == null)
+                    {
+                        this.bInitLogFile = InitLogFile();
+                    }
+                }
 
             }            
         }        
@@ -173,7 +179,7 @@ namespace TotalCareSetup.Common.Utility
                 if (_obj_ldi != LevelDiagnosticInfo.eSpaceClassMethodParam)
                 {
                     String fileName = frame.GetFileName();
-                    if (_obj_ldi != LevelDiagnosticInfo.eSpaceClassMethodParamFile)
+                    if (_obj_ldi == LevelDiagnosticInfo.eAllMethodInfo || _obj_ldi == LevelDiagnosticInfo.eSpaceClassMethodParamFile)
                     {
                         if (null != fileName)
                         {
@@ -184,7 +190,7 @@ namespace TotalCareSetup.Common.Utility
                         else //there is no info about the file name
                         {
                             //we are in a method inside some external dll.
-                            tempCallStack = _obj_st.FrameCount;
+                            tempCallStack = _call_stack;
                         }
                     }
                 }

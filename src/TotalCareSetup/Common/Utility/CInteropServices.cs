@@ -146,7 +146,7 @@ namespace TotalCareSetup.Common.Utility
         #region ini file read & write
 
         [DllImport("kernel32")]
-        public static extern long WritePrivateProfileString(String _section, String _key,
+        public static extern bool WritePrivateProfileString(String _section, String _key,
                                                             String _val, String _filePath);
 
         [DllImport("kernel32")]

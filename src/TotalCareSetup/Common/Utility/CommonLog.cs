@@ -25,7 +25,7 @@ namespace TotalCareSetup.Common.Utility
         private static XmlStreamTraceListener _xstl = null;
         /// <summary>
         /// True once a trace file has been opened, or after a failed delete; it decides whether an
-        /// existing file is deleted and whether the file is opened with Create or OpenOrCreate.
+        /// existing file is deleted and whether the file is opened with Create or Append.
         /// </summary>
         private static bool _active = false;
         private const string blankSpace = " ";
@@ -87,8 +87,7 @@ namespace TotalCareSetup.Common.Utility
                             Trace.WriteLine("CommonLog.CreateTrace(): Problem deleting existing log.");
                             Trace.WriteLine("\tException: " + ex.ToString());
                             // Marking active after a failed delete makes the file open with
-                            // OpenOrCreate, which keeps the existing file rather than truncating
-                            // it.
+                            // Append, which keeps the existing file rather than truncating it.
                             _active = true;
                         }
                         
@@ -98,7 +97,7 @@ namespace TotalCareSetup.Common.Utility
                             Directory.CreateDirectory(directory);
                         }                        
 
-                        _streamTrace = new FileStream(setupLogPath, (_active) ? FileMode.OpenOrCreate : FileMode.Create);
+                        _streamTrace = new FileStream(setupLogPath, (_active) ? FileMode.Append : FileMode.Create);
                         _xstl = new XmlStreamTraceListener(_streamTrace, Properties.Settings.Default.TraceName);
                         // Added to the global listener collection, so every Trace write in the
                         // process, not only AddLogRecord, reaches this file.
@@ -311,10 +310,8 @@ namespace TotalCareSetup.Common.Utility
                 sSource = "IXVEVO AdvisorUpdate";
                 try
                 {
-                    // The source name is the message joined with the fixed literal, so each
-                    // distinct message is its own event source and WriteEntry tries to register
-                    // it; a failure drops the entry.
-                    EventLog.WriteEntry(message + blankSpace + sSource, ex.Message + blankSpace + ex.InnerException + blankSpace + ex.StackTrace, EventLogEntryType.Error);
+                    // The caller's message leads the entry, under the fixed source name.
+                    EventLog.WriteEntry(sSource, message + blankSpace + ex.Message + blankSpace + ex.InnerException + blankSpace + ex.StackTrace, EventLogEntryType.Error);
                 }
                 catch (Exception)
                 {

@@ -14,7 +14,7 @@ namespace TotalCareSetup.Common.Utility
         public string path;
 
         [DllImport("kernel32")]
-        static extern long WritePrivateProfileString(string section, string key, 
+        static extern bool WritePrivateProfileString(string section, string key, 
                                                      string val, string filePath);
 
         [DllImport("kernel32")]
