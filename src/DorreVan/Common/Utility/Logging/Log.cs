@@ -296,46 +296,51 @@ namespace DorreVan.Common.Utility.Logging
         /// <returns>The exception policy configured in the Config file </returns>
         private static string GetPolicyForType(Type t)
         {
-            if (_cacheException.ContainsKey(t.FullName))
+            // The cache is shared by every thread: one at a time looks it up and fills it.
+            lock (_cacheException)
             {
-                return _cacheException[t.FullName];
-            }
-
-            if (Mapping == null || Mapping.Rows.Count == 0)
-            {
-                _cacheException.Add(t.FullName, DefaultPolicy);
-                return DefaultPolicy;
-            }
-
-            string fulltypename = t.FullName;
-            string[] tokens = fulltypename.Split(new char[] { '.' });
-
-            string policy = null;
-            for (int i = 0; i < tokens.Length; i++)
-            {
-                string cname = string.Join(".", tokens, 0, tokens.Length - i);
-                if (cname != "")
+                if (_cacheException.ContainsKey(t.FullName))
                 {
-                    DataRow row = Mapping.Rows.Find(cname);
-                    if (row != null)
+                    return _cacheException[t.FullName];
+                }
+
+                if (Mapping == null || Mapping.Rows.Count == 0)
+                {
+                    _cacheException.Add(t.FullName, DefaultPolicy);
+                    return DefaultPolicy;
+                }
+
+                string fulltypename = t.FullName;
+                string[] tokens = fulltypename.Split(new char[] { '.' });
+
+                string policy = null;
+                for (int i = 0; i < tokens.Length; i++)
+                {
+                    string cname = string.Join(".", tokens, 0, tokens.Length - i);
+                    if (cname != "")
                     {
-                        policy = row["policy"].ToString();
-                        _cacheException.Add(t.FullName, policy);
-                        break;
+                        DataRow row = Mapping.Rows.Find(cname);
+                        if (row != null)
+                        {
+                            policy = row["policy"].ToString();
+                            _cacheException.Add(t.FullName, policy);
+                            break;
+                        }
                     }
                 }
+
+                if (!string.IsNullOrEmpty(policy))
+                {
+                    Log.Info("Policy matched for Type:" + fulltypename + " is :" + policy);
+                    return policy;
+                }
+
+                Log.Info("No policy is matched for Type:" + fulltypename + ", returning default policy:" + DefaultPolicy);
+                // A mapped but empty policy is already cached: the default takes its place
+                _cacheException[t.FullName] = DefaultPolicy; 
+
+                return DefaultPolicy;
             }
-
-            if (!string.IsNullOrEmpty(policy))
-            {
-                Log.Info("Policy matched for Type:" + fulltypename + " is :" + policy);
-                return policy;
-            }
-
-            Log.Info("No policy is matched for Type:" + fulltypename + ", returning default policy:" + DefaultPolicy);
-            _cacheException.Add(t.FullName, DefaultPolicy); 
-
-            return DefaultPolicy;
         }
 
         #endregion
@@ -356,43 +361,47 @@ namespace DorreVan.Common.Utility.Logging
         /// <returns>If logging is enabled or not</returns>
         private static bool CheckLogEnabledForType(Type t)
         {
-            if (_cacheLog.ContainsKey(t.FullName))
+            // The cache is shared by every thread: one at a time looks it up and fills it.
+            lock (_cacheLog)
             {
-                return _cacheLog[t.FullName];
-            }
-
-            if (LogEnabled == null || LogEnabled.Count == 0)
-            {
-                //no mapping, use the default status
-                Log.Info("No mapping specified in Application config file(LogMappings->LogEnabled), ");
-                _cacheLog.Add(t.FullName, DefaultLogStatus);
-                return DefaultLogStatus;
-            }
-
-            string fulltypename = t.FullName;
-            string[] tokens = fulltypename.Split(new char[] { '.' });
-
-            bool foundmatch = false;
-            for (int i = 0; i < tokens.Length; i++)
-            {
-                string cname = string.Join(".", tokens, 0, tokens.Length - i);
-                if (cname != "" && LogEnabled.Contains(cname))
+                if (_cacheLog.ContainsKey(t.FullName))
                 {
-                    foundmatch = true;
-                    _cacheLog.Add(t.FullName, true);
-                    break;
+                    return _cacheLog[t.FullName];
                 }
-            }
 
-            if (foundmatch)
-            {
-                Log.Info("For Type " + t.FullName + ", Found item in application's Log inclusion list(LogMappings->LogEnabled)");
-                return true;
-            }
+                if (LogEnabled == null || LogEnabled.Count == 0)
+                {
+                    //no mapping, use the default status
+                    Log.Info("No mapping specified in Application config file(LogMappings->LogEnabled), ");
+                    _cacheLog.Add(t.FullName, DefaultLogStatus);
+                    return DefaultLogStatus;
+                }
 
-            Log.Info("For Type " + t.FullName + ", Could not find the item in appliction's inclusion list(LogMappings->LogEnabled), returning default:" + DefaultLogStatus);
-            _cacheLog.Add(t.FullName, false); 
-            return false;
+                string fulltypename = t.FullName;
+                string[] tokens = fulltypename.Split(new char[] { '.' });
+
+                bool foundmatch = false;
+                for (int i = 0; i < tokens.Length; i++)
+                {
+                    string cname = string.Join(".", tokens, 0, tokens.Length - i);
+                    if (cname != "" && LogEnabled.Contains(cname))
+                    {
+                        foundmatch = true;
+                        _cacheLog.Add(t.FullName, true);
+                        break;
+                    }
+                }
+
+                if (foundmatch)
+                {
+                    Log.Info("For Type " + t.FullName + ", Found item in application's Log inclusion list(LogMappings->LogEnabled)");
+                    return true;
+                }
+
+                Log.Info("For Type " + t.FullName + ", Could not find the item in appliction's inclusion list(LogMappings->LogEnabled), returning default:" + DefaultLogStatus);
+                _cacheLog.Add(t.FullName, false); 
+                return false;
+            }
         }
 
         #endregion
