@@ -376,6 +376,7 @@ namespace DorreVan.Common.Utility
                     return CPC;
                 }
                 object platform = localMachine.GetValue(PLATFORM_KEY);
+                localMachine.Close();
                 if (platform == null)
                 {
                     return CPC;
@@ -553,6 +554,10 @@ namespace DorreVan.Common.Utility
                         //Exception for China and taiwan
                         if (string.Equals(twoLetterISOCurrentCulture, ZH, StringComparison.InvariantCultureIgnoreCase))
                         {
+                            // Kept for when the Chinese folder chosen below is not there
+                            string checkedFolder = dynamicContentFolder;
+                            string checkedLanguage = dynamicContentLanguage;
+                            string checkedCountry = dynamicContentCountry;
                             dynamicContentLanguage = ZH;
                             dynamicContentCountry = twoLetterISOCurrentCountry;
                             // for Chinese the language needs to be based on the way windows is running and the country should be based on setting
@@ -581,6 +586,12 @@ namespace DorreVan.Common.Utility
                                 {
                                     dynamicContentFolder = Path.Combine(contentRoot, ZH + "_" + HK);
                                 }
+                            }
+                            if (!Directory.Exists(dynamicContentFolder))
+                            {
+                                dynamicContentFolder = checkedFolder;
+                                dynamicContentLanguage = checkedLanguage;
+                                dynamicContentCountry = checkedCountry;
                             }
                         }
                     }
