@@ -30,7 +30,7 @@ namespace TotalCareSetup.Common.Utility {
             tableCRC32_ = new uint[256];
             
             uint c;
-            uint lngSeed = (uint)0xEDB88320;
+            uint lngSeed = 0xEDB88320;
             int n, k;
 
             // Fills the lookup table so that each later byte costs one lookup instead of eight bit
@@ -43,11 +43,11 @@ namespace TotalCareSetup.Common.Utility {
 
                     // When the low bit shifted out is 1, the reflected polynomial is XORed in; for
                     // example, n = 1 ends as 0x77073096.
-                    if (((c) & 1) == 1) {
-                        c = (uint)((c >> 1) ^ lngSeed);
+                    if ((c & 1) == 1) {
+                        c = (c >> 1) ^ lngSeed;
                     }
                     else {
-                        c = (uint)(c >> 1);
+                        c = c >> 1;
                     }
                 
                 }
@@ -129,7 +129,7 @@ namespace TotalCareSetup.Common.Utility {
         /// </summary>
         private void CalcCrc32(byte _byte_buff, ref uint _crc32_value) {
 
-            _crc32_value = (uint)((_crc32_value >> 8) ^ tableCRC32_[(_byte_buff ^ ((int)_crc32_value & 0xff))]);
+            _crc32_value = (_crc32_value >> 8) ^ tableCRC32_[_byte_buff ^ (_crc32_value & 0xff)];
             
         }
         #endregion

@@ -94,7 +94,6 @@ namespace TotalCareSetup.Common.Utility
                 // Assigning null leaves the current elements in place; any other array replaces
                 // them entirely.
                 if (value == null) return;
-                Element[] array= (Element[])value;
                 if (m_elementList != null)
                 {
                     m_elementList.Clear();
@@ -103,7 +102,7 @@ namespace TotalCareSetup.Common.Utility
                 {
                     m_elementList = new List<Element>();
                 }
-                foreach (Element element in array)
+                foreach (Element element in value)
                 {
                     m_elementList.Add(element);
                 }
@@ -166,7 +165,6 @@ namespace TotalCareSetup.Common.Utility
             set
             {
                 if (value == null) return;
-                AttributeElement[] array = (AttributeElement[])value;
                 if (m_attList != null)
                 {
                     m_attList.Clear();
@@ -175,7 +173,7 @@ namespace TotalCareSetup.Common.Utility
                 {
                     m_attList = new List<AttributeElement>();
                 }
-                foreach (AttributeElement att in array)
+                foreach (AttributeElement att in value)
                 {
                     m_attList.Add(att);
                 }
@@ -254,7 +252,6 @@ namespace TotalCareSetup.Common.Utility
             {
                 // Null is ignored; anything else replaces the list.
                 if (value == null) return;
-                AttributeElement[] array = (AttributeElement[])value;
                 if (m_attList != null)
                 {
                     m_attList.Clear();
@@ -263,7 +260,7 @@ namespace TotalCareSetup.Common.Utility
                 {
                     m_attList = new List<AttributeElement>();
                 }
-                foreach (AttributeElement att in array)
+                foreach (AttributeElement att in value)
                 {
                     m_attList.Add(att);
                 }                

@@ -210,7 +210,7 @@ namespace TotalCareSetup.Common.Utility
                     // line is null only when the loop ran out of lines without a match.
                     if ( line != null )
                     {
-                        string str = line.Substring(("Track=".Length));
+                        string str = line.Substring("Track=".Length);
                         if ( str != null )
                         {
                             try
@@ -275,7 +275,7 @@ namespace TotalCareSetup.Common.Utility
             // A 24-hour clock, with slashes and colons whatever the current culture's separators;
             // UTC is copied literally.
             string stime = string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss UTC}", DateTime.Now.ToUniversalTime());
-            m_sessionAtts["stime"] = stime.ToString();
+            m_sessionAtts["stime"] = stime;
             Utils.ePlatform platform = (Utils.ePlatform)Utils.m_GlobalSettings[Utils.eGlobalVariables.PLATFORM];
             m_sessionAtts["platform"] = platform.ToString();
             Utils.eBrand brand = (Utils.eBrand)Utils.m_GlobalSettings[Utils.eGlobalVariables.BRAND];
@@ -305,7 +305,7 @@ namespace TotalCareSetup.Common.Utility
         {
             string etime = string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss UTC}", DateTime.Now.ToUniversalTime());
             // etime is replaced on each save, so the file carries the time of the latest save.
-            m_sessionAtts["etime"] = etime.ToString();
+            m_sessionAtts["etime"] = etime;
             createNewCeeLog();
             string logPath = Environment.ExpandEnvironmentVariables(m_cfg.CeeLogPath);
             if (!Directory.Exists(logPath))
@@ -341,7 +341,7 @@ namespace TotalCareSetup.Common.Utility
                                 // The checksum becomes the file name, so a CRC of 305419896 gives
                                 // 305419896.cee; identical content maps to the same name and
                                 // overwrites the earlier file.
-                                long crc = (long)crcUtil.getCRC32((BufferedStream)ceeBufStream);
+                                long crc = crcUtil.getCRC32((BufferedStream)ceeBufStream);
                                 // The checksum pass may leave the position anywhere, so the stream
                                 // is rewound again before copying.
                                 ceeBufStream.Seek(0, SeekOrigin.Begin);
@@ -430,9 +430,7 @@ namespace TotalCareSetup.Common.Utility
         {
             // The empty prefix mapping stops the serializer from adding xsi and xsd namespace
             // declarations to the payload root.
-            MemoryStream memStream = null;
-            
-            memStream =  new MemoryStream();
+            MemoryStream memStream = new MemoryStream();
             XmlSerializer serializer = new XmlSerializer(typeof(CeeLog));
             XmlSerializerNamespaces xsn = new XmlSerializerNamespaces();
             xsn.Add("", "");

@@ -50,7 +50,7 @@ namespace TotalCareSetup.Common.Utility
         public String ReadStringValue(String Section, String Key)
         {
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
             return temp.ToString();
         }
 
@@ -74,7 +74,7 @@ namespace TotalCareSetup.Common.Utility
             }
 
             // Copy the returned data into a string.
-            String strReturned =  Marshal.PtrToStringAnsi(pReturnedString, (int)bytesReturned).ToString();
+            String strReturned =  Marshal.PtrToStringAnsi(pReturnedString, (int)bytesReturned);
             
             // Free the allocated memory
             Marshal.FreeCoTaskMem(pReturnedString);
@@ -92,9 +92,7 @@ namespace TotalCareSetup.Common.Utility
             byte[] buffer = new byte[32768];
             UInt32 bufferSize = (UInt32) buffer.GetUpperBound(0);
 
-            UInt32 strReturned = 0;
-
-            strReturned = GetPrivateProfileSection(sectionName, buffer, bufferSize, this.path);
+            UInt32 strReturned = GetPrivateProfileSection(sectionName, buffer, bufferSize, this.path);
             if (strReturned > 0)
             {
                 StringBuilder content = new StringBuilder();

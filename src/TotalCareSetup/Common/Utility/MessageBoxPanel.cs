@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Collections;
 using System.Windows.Controls;
 using Drawing = System.Drawing;
-using System.Windows.Controls.Primitives;
 using System.Security.Policy;
 
 namespace TotalCareSetup.Common.Utility

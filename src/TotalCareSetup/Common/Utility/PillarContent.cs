@@ -171,7 +171,7 @@ namespace TotalCareSetup.Common.Utility
         /// <returns>Returns text value associated with the enumeration</returns>
         public String EnumFormatter(string enumType, Object value)
         {
-            return GetNodeValue(string.Format("{0}.{1}", enumType.ToString(), value.ToString()));
+            return GetNodeValue(string.Format("{0}.{1}", enumType, value.ToString()));
         }
         /// <summary>
         /// Formatter to retreive value of a particular content resource string

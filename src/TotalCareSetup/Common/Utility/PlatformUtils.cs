@@ -21,7 +21,6 @@ namespace TotalCareSetup.Common.Utility
         {
             bool bReturn = true;
             bool is64bit = true;
-            OperatingSystem osVer = Environment.OSVersion;
             int iProductType = 0;
 
             try

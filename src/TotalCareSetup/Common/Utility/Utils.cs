@@ -367,7 +367,7 @@ namespace TotalCareSetup.Common.Utility
                     return folderName;
                 }
             }
-            folderName = ExePath + "\\" + PillarName + "\\" + cu.Replace("-", "_"); ;
+            folderName = ExePath + "\\" + PillarName + "\\" + cu;
             if (Directory.Exists(folderName))
             {
                 CommonLog.AddLogRecord(logEntry + folderName);
@@ -490,7 +490,7 @@ namespace TotalCareSetup.Common.Utility
                 }
                 else if (SkuType.Virtus == Utils.Sku)
                 {
-                    val = false; ;
+                    val = false;
                 }
                 return val;
             }
@@ -735,8 +735,8 @@ namespace TotalCareSetup.Common.Utility
         
             m_GlobalSettings[eGlobalVariables.APPMODE] = eAPPLAUNCHMODES.TOTALCARESETUP;
             m_GlobalSettings[eGlobalVariables.REMINDER] = eReminder.None;
-            m_GlobalSettings[eGlobalVariables.SYNCSTAGE] = (bool)false;
-            m_GlobalSettings[eGlobalVariables.NOINSTALL] = (bool)false;
+            m_GlobalSettings[eGlobalVariables.SYNCSTAGE] = false;
+            m_GlobalSettings[eGlobalVariables.NOINSTALL] = false;
 
             AllowAppExit = true;
             string folderPath = Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
@@ -863,8 +863,6 @@ namespace TotalCareSetup.Common.Utility
                         XmlNode winSPR = doc.SelectSingleNode("/WinSAT/WinSPR");
                         if (winSPR != null)
                         {
-                            XmlElement winSPRElement = winSPR as XmlElement;
-
                             XmlNodeList subScores = winSPR.ChildNodes;
 
                             foreach (XmlNode subScore in subScores)
@@ -919,7 +917,7 @@ namespace TotalCareSetup.Common.Utility
                 object mem = m_GlobalSettings[eGlobalVariables.PHYSICALMEMORY];
                 if (mem != null)
                 {
-                    return (int)m_GlobalSettings[eGlobalVariables.PHYSICALMEMORY];
+                    return (int)mem;
                 }
                 else
                 {
@@ -970,16 +968,14 @@ namespace TotalCareSetup.Common.Utility
                 if (countryResValue.Equals(""))
                 {
                     ///Look for something that is both Country and Language, but not. OOO = Country,OOO_ = Country + Language
-                    XmlElement bxmlElement = xmlDoc.DocumentElement;
-                    XmlNode bnode = bxmlElement.SelectSingleNode("Element[@name='" + key + "' and contains(@country,'" + Utils.TwoLetterCountryCode + "') and contains(@language,'" + Utils.Locale.Split('-')[0] + "')]");
+                    XmlNode bnode = xmlElement.SelectSingleNode("Element[@name='" + key + "' and contains(@country,'" + Utils.TwoLetterCountryCode + "') and contains(@language,'" + Utils.Locale.Split('-')[0] + "')]");
                     if (bnode != null)
                     {
                         countryResValue = bnode.InnerText;
                     }
                     else
                     {
-                        XmlElement cxmlElement = xmlDoc.DocumentElement;
-                        XmlNode cnode = cxmlElement.SelectSingleNode("Element[@name='" + key + "' and contains(@language,'" + Utils.Locale.Split('-')[0] + "')]");
+                        XmlNode cnode = xmlElement.SelectSingleNode("Element[@name='" + key + "' and contains(@language,'" + Utils.Locale.Split('-')[0] + "')]");
                         if (cnode != null)
                         {
                             countryResValue = cnode.InnerText;
@@ -1000,8 +996,7 @@ namespace TotalCareSetup.Common.Utility
 
         private static string GetPrivacyURL()
         {
-            string url = "";
-            url = GetCountryResource("PolicyUrl");
+            string url = GetCountryResource("PolicyUrl");
             if (url.Trim().Equals(""))
             {
                 url = string.Format(Properties.Settings.Default.OnlinePrivacyPolicyUri, Utils.TwoLetterCountryCode.ToLower() + "/" + Utils.Locale.Split('-')[0].ToLower());
