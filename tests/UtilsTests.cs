@@ -133,7 +133,7 @@ namespace TotalCareSetup.Common.Utility.Tests
         [Fact]
         public void AdvisorIsInstalledWhenItsExecutableExists()
         {
-            const string key = @"SOFTWARE\\MellaDor\\IXVEVO Advisor";
+            const string key = @"SOFTWARE\MellaDor\IXVEVO Advisor";
             try
             {
                 Assert.Equal(false, TestEnvironment.InNewProcessState(ReadAdvisor));

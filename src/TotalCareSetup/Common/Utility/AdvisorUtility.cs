@@ -20,7 +20,7 @@ namespace TotalCareSetup.Common.Utility
             // Any failure opening or reading the key is swallowed and leaves the result false.
             try
             {
-                RegistryKey subkey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\\MellaDor\\IXVEVO Advisor");
+                RegistryKey subkey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\MellaDor\IXVEVO Advisor");
                 if (subkey != null)
                 {
                     string str = subkey.GetValue("PathToExe") as string;
