@@ -125,11 +125,11 @@ namespace TotalCareSetup.Common.Utility
                 {
                     // read the old ceement file
                     // rewrite lines into a new file (with Tracking flag change)
-                    string newCeemntFile = Path.GetTempFileName();
-                    FileInfo newCeemntFileInfo = new FileInfo(newCeemntFile);
+                    string newCeementFile = Path.GetTempFileName();
+                    FileInfo newCeementFileInfo = new FileInfo(newCeementFile);
                     using (StreamReader oldCeeReader = optInFileInfo.OpenText())
                     {
-                        using (StreamWriter newCeeStream = newCeemntFileInfo.CreateText())
+                        using (StreamWriter newCeeStream = newCeementFileInfo.CreateText())
                         {
                             string line = null;
                             while ((line = oldCeeReader.ReadLine()) != null)
@@ -170,7 +170,7 @@ namespace TotalCareSetup.Common.Utility
                         }
                         try
                         {
-                            newCeemntFileInfo.MoveTo(oldfile);
+                            newCeementFileInfo.MoveTo(oldfile);
                         }
                         catch (Exception e)
                         {

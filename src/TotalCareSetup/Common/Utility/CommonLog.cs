@@ -36,7 +36,7 @@ namespace TotalCareSetup.Common.Utility
             {
                 // On process exit the handler flushes and closes the trace, so buffered records
                 // reach the file.
-                AppDomain.CurrentDomain.ProcessExit += new EventHandler(CurrentDomain_DomainUnload);
+                AppDomain.CurrentDomain.ProcessExit += new EventHandler(CurrentDomain_ProcessExit);
                 CreateTrace();
             }
             catch (Exception ex)
@@ -48,7 +48,7 @@ namespace TotalCareSetup.Common.Utility
             }
         }
 
-        private static void CurrentDomain_DomainUnload(object sender, EventArgs e)
+        private static void CurrentDomain_ProcessExit(object sender, EventArgs e)
         {
             try
             {

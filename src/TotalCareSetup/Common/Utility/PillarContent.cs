@@ -65,15 +65,15 @@ namespace TotalCareSetup.Common.Utility
         /// <returns></returns>
         private string GetContentForAsm(Assembly asm)
         {
-            string assselfloc = asm.Location;
+            string assemblyLocation = asm.Location;
          
-            string pillarRoot = assselfloc.Substring(
-                0, assselfloc.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+            string pillarRoot = assemblyLocation.Substring(
+                0, assemblyLocation.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
-            string strTest = asm.ManifestModule.ScopeName.Replace(".dll", "").Replace(".exe", "");
+            string pillarName = asm.ManifestModule.ScopeName.Replace(".dll", "").Replace(".exe", "");
 
             //Path to extracted file.
-            string xmlDirPath = Utils.LocalizedContentPath(strTest);
+            string xmlDirPath = Utils.LocalizedContentPath(pillarName);
 
             //ex:- TotalCareSetup.MDMCEE.Content 
             string pillarRootNode = String.Format("TotalCareSetup.{0}.Content",

@@ -196,9 +196,9 @@ namespace TotalCareSetup.Common.Utility
 
             try
             {
-                using (WebClient ss = new WebClient())
+                using (WebClient webClient = new WebClient())
                 {
-                    ss.DownloadFile("http://connectivity.example/atishoukati.txt", outString);
+                    webClient.DownloadFile("http://connectivity.example/atishoukati.txt", outString);
                 }
             }
             catch

@@ -195,11 +195,11 @@ namespace TotalCareSetup.Common.Utility
                     string[] values = cu.Split('_');
                     if (values != null && values.Length > 0)
                     {
-                        string temp1 = values[0] + "_" + TwoLetterCountryCode;
-                        fullPath = programDataPath + "\\Easy Internet Signup\\Offers\\" + temp1;
+                        string languageCountry = values[0] + "_" + TwoLetterCountryCode;
+                        fullPath = programDataPath + "\\Easy Internet Signup\\Offers\\" + languageCountry;
                         if (System.IO.Directory.Exists(fullPath))
                         {
-                            m_EISOfferLocale = temp1;
+                            m_EISOfferLocale = languageCountry;
                             CommonLog.AddLogRecord(path + m_EISOfferLocale);
                             return m_EISOfferLocale;
                         }
@@ -243,8 +243,8 @@ namespace TotalCareSetup.Common.Utility
                 string[] values = cu.Split('_');
                 if (values != null && values.Length > 0)
                 {
-                    string temp1 = values[0] + "_" + TwoLetterCountryCode;
-                    fullPath = programDataPath + "\\Easy Internet Signup\\Offers\\" + temp1;
+                    string languageCountry = values[0] + "_" + TwoLetterCountryCode;
+                    fullPath = programDataPath + "\\Easy Internet Signup\\Offers\\" + languageCountry;
                     if (System.IO.Directory.Exists(fullPath))
                     {
                         return fullPath;
@@ -745,8 +745,8 @@ namespace TotalCareSetup.Common.Utility
             ProcessCommandLine();
             ProcessEnvironmentVariables();
             ProcessRegistryToEnvironmentVariables();
-            eAPPLAUNCHMODES backgroundMode = (eAPPLAUNCHMODES)m_GlobalSettings[eGlobalVariables.APPMODE];
-            if (backgroundMode == eAPPLAUNCHMODES.TOTALCARESETUP)
+            eAPPLAUNCHMODES launchMode = (eAPPLAUNCHMODES)m_GlobalSettings[eGlobalVariables.APPMODE];
+            if (launchMode == eAPPLAUNCHMODES.TOTALCARESETUP)
             {
                 SetUUID();
             }
